@@ -6,8 +6,15 @@ public class SectionPlaneController : MonoBehaviour
     public enum CutAxis { X, Y, Z }
 
     public List<Renderer> targets = new List<Renderer>();
+    public Material material;
+
+    [Range(-500, 500)]
     public float cutX = 0f;
+
+    [Range(-500, 500)]
     public float cutY = 0f;
+
+    [Range(-500, 500)]
     public float cutZ = 0f;
 
     public CutAxis activeAxis = CutAxis.X;
