@@ -203,7 +203,7 @@ public static class Player
 
     static string F(float f)
     {
-        string s = Math.Round(f, 3).ToString(Invariant);
+        string s = Math.Round(f, 3, MidpointRounding.AwayFromZero).ToString(Invariant);
         return s == "-0" ? "0" : s;
     }
 }
