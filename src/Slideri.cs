@@ -47,8 +47,9 @@ public class Slideri : MonoBehaviour
             return;
         }
 
-        // Renderer bounds are in world space, so the detected size includes whatever scale and
-        // rotation the model has at this moment.
+        // Renderer bounds are in world space. The model's own scale is cleared first, as
+        // ResetScale would, so a size left from earlier sizing is not taken for its natural size.
+        model.localScale = Vector3.one;
         Vector3 size = mr.bounds.size;
         defaultX = size.x;
         defaultY = size.y;

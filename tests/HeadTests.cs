@@ -9,16 +9,17 @@ public class HeadTests
     {
         var session = new Session();
         session.Play("Main", "click Female", "show MaleHead", "show FemaleHead", "show ScanHolder", "show TextX", "show TextY", "show TextZ",
-            "click Scan", "show MaleHead", "show FemaleHead", "show ScanHolder");
+            "click Scan", "show MaleHead", "show FemaleHead", "show ScanHolder", "click Male", "slide SizeX 20", "click Female", "click Male", "show TextX");
         Assert.Contains("active False", session.Shown("MaleHead", 0));
         Assert.Contains("active True", session.Shown("FemaleHead", 0));
         Assert.Contains("active False", session.Shown("ScanHolder", 0));
-        Assert.Contains("\"150.0 mm\"", session.Shown("TextX"));
+        Assert.Contains("\"150.0 mm\"", session.Shown("TextX", 0));
         Assert.Contains("\"225.0 mm\"", session.Shown("TextY"));
         Assert.Contains("\"190.0 mm\"", session.Shown("TextZ"));
         Assert.Contains("active False", session.Shown("MaleHead"));
         Assert.Contains("active False", session.Shown("FemaleHead"));
         Assert.Contains("active True", session.Shown("ScanHolder"));
+        Assert.Contains("\"160.0 mm\"", session.Shown("TextX"));
     }
 
     [Fact]
