@@ -21,8 +21,6 @@ public static class Player
     public static void Run(string[] args)
     {
         Engine.Reset();
-        Input.leftButton = false;
-        Input.axes.Clear();
         foreach (var scene in Scenes.All)
             Engine.scenes[scene.Key] = () => { Console.WriteLine("Scene " + scene.Key); scene.Value(); };
         // The desktop that an export to the Desktop folder expects.
@@ -43,8 +41,6 @@ public static class Player
                 Engine.LogException(e is TargetInvocationException t ? t.InnerException : e);
             }
             Frame();
-            Input.leftButton = false;
-            Input.axes.Clear();
         }
     }
 

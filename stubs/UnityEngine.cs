@@ -239,6 +239,13 @@ namespace UnityEngine
         internal static bool leftButton;
         internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 
+        // What the host set for one frame is gone after it.
+        internal static void Clear()
+        {
+            leftButton = false;
+            axes.Clear();
+        }
+
         public static bool GetMouseButton(int button) => button == 0 && leftButton;
         public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out float v) ? v : 0f;
     }
@@ -270,6 +277,7 @@ namespace UnityEngine
             objects.Clear();
             frame = 0;
             quit = false;
+            Input.Clear();
             pendingScene = null;
         }
 
@@ -313,6 +321,7 @@ namespace UnityEngine
             foreach (MonoBehaviour b in Behaviours()) if (b.started && Runs(b)) Call(b, "LateUpdate");
             foreach (Object o in doomed.ToList()) Kill(o);
             doomed.Clear();
+            Input.Clear();
             if (pendingScene != null)
             {
                 string name = pendingScene;
