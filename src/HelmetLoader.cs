@@ -25,9 +25,13 @@ public class HelmetLoader : MonoBehaviour
 
     void LoadHelmetFromPath(string path)
     {
-        // The old helmet is removed before import, so a failed import leaves no helmet shown.
+        // The old helmet is removed before import, so a failed import leaves no helmet shown. Its
+        // runtime mesh outlives the objects, so it goes as well.
         if (helmetPivot != null)
+        {
+            Destroy(GetHelmetMeshFilter().sharedMesh);
             Destroy(helmetPivot);
+        }
 
         Mesh mesh = STLImporter.Load(path);
         if (mesh == null) return;

@@ -36,6 +36,8 @@ public class HelmetSTLExporter : MonoBehaviour
         }
 
         WriteBinarySTL(mesh, path);
+        // The combined mesh serves this export alone and is not released with any object.
+        Destroy(mesh);
         Debug.Log("STL exported: " + path);
     }
 
@@ -53,11 +55,16 @@ public class HelmetSTLExporter : MonoBehaviour
         {
             if (mf.sharedMesh == null) continue;
 
-            CombineInstance ci = new CombineInstance();
-            ci.mesh = mf.sharedMesh;
-            // The world matrix bakes the user's move, rotation and scale into the vertices.
-            ci.transform = mf.transform.localToWorldMatrix;
-            combines.Add(ci);
+            // One instance per submesh, as an instance takes only the submesh its index names.
+            for (int s = 0; s < mf.sharedMesh.subMeshCount; s++)
+            {
+                CombineInstance ci = new CombineInstance();
+                ci.mesh = mf.sharedMesh;
+                ci.subMeshIndex = s;
+                // The world matrix bakes the user's move, rotation and scale into the vertices.
+                ci.transform = mf.transform.localToWorldMatrix;
+                combines.Add(ci);
+            }
         }
 
         if (combines.Count == 0)

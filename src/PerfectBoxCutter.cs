@@ -181,7 +181,7 @@ public class PerfectBoxCutter : MonoBehaviour
 
     /// <summary>
     /// Sutherland–Hodgman step: keeps the part with dot(p, normal) &lt;= dist and appends every
-    /// edge crossing to segments.
+    /// edge crossing within the unit box to segments.
     /// </summary>
     private List<Vector3> ClipPolygonAgainstPlane(List<Vector3> polygon, Vector3 normal, float dist, List<Vector3> segments)
     {
@@ -213,8 +213,10 @@ public class PerfectBoxCutter : MonoBehaviour
                 
                 res.Add(intersection);
 
-                // Bilježi bridaj koji se presjeca ravnine za kasnije zatvaranje
-                segments.Add(intersection);
+                // Bilježi bridaj koji se presjeca ravnine za kasnije zatvaranje; a crossing beyond the
+                // box's other faces is clipped away by their planes, so it closes no gap.
+                if (Mathf.Abs(intersection.x) <= 0.50001f && Mathf.Abs(intersection.y) <= 0.50001f && Mathf.Abs(intersection.z) <= 0.50001f)
+                    segments.Add(intersection);
             }
         }
 

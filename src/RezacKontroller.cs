@@ -47,7 +47,7 @@ public class RezacKontroller : MonoBehaviour
             rotacijaSlider.value = 0f; 
             rotacijaSlider.onValueChanged.AddListener(RotirajRezac); 
         }
-        if (debljinaSlider != null) { debljinaSlider.minValue = 1f; debljinaSlider.maxValue = 10f; debljinaSlider.value = 5f; debljinaSlider.onValueChanged.AddListener(PromijeniDebljinu); }
+        if (debljinaSlider != null) { debljinaSlider.minValue = 1f; debljinaSlider.maxValue = 10f; debljinaSlider.value = 5f; debljinaSlider.onValueChanged.AddListener(PromijeniDebljinu); PromijeniDebljinu(debljinaSlider.value); }
 
         if (cancelButton != null) cancelButton.onClick.AddListener(HandleCancelClick);
 

@@ -48,11 +48,13 @@ public class Rotacija : MonoBehaviour
             );
 
             // Pitch uses the camera's own right axis after the yaw step, so a vertical drag tilts
-            // relative to the current view.
+            // relative to the current view. It stops a degree short of straight above or below the
+            // target, past which the look-at with world up would turn the view upside down.
+            float pitch = Vector3.Angle(Vector3.up, transform.position - centar.position);
             transform.RotateAround(
                 centar.position,
                 transform.right,
-                -mouseY * rotSpeed
+                Mathf.Clamp(-mouseY * rotSpeed, pitch - 179f, pitch - 1f)
             );
         }
 

@@ -18,9 +18,14 @@ public class RuntimeSTLModel : MonoBehaviour
     /// </summary>
     public void ImportSTL(string filePath)
     {
-        // Destroy old helmet if exists
+        // Destroy old helmet if exists, with its mesh and its own material, which outlive it
         if (helmetObject != null)
+        {
+            Destroy(originalMesh);
+            Material old = helmetObject.GetComponent<MeshRenderer>().sharedMaterial;
+            if (old != helmetMaterial) Destroy(old);
             Destroy(helmetObject);
+        }
 
         // Load STL mesh
         Mesh mesh = STLImporter.Load(filePath);

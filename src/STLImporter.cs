@@ -42,9 +42,9 @@ public static class STLImporter
         {
             if (line.TrimStart().StartsWith("vertex"))
             {
-                // Coordinates come from tokens 1 to 3 after "vertex" and are parsed with the
-                // invariant culture, so a dot is the decimal separator.
-                var p = line.Trim().Split(' ', StringSplitOptions.None);
+                // Coordinates come from tokens 1 to 3 after "vertex", split at runs of spaces or tabs,
+                // and are parsed with the invariant culture, so a dot is the decimal separator.
+                var p = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
                 float x = float.Parse(p[1], CultureInfo.InvariantCulture);
                 float y = float.Parse(p[2], CultureInfo.InvariantCulture);
                 float z = float.Parse(p[3], CultureInfo.InvariantCulture);

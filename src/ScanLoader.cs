@@ -35,8 +35,15 @@ public class ScanLoader : MonoBehaviour
 
     private void LoadSTLFromPath(string path)
     {
+        // The previous scan's runtime mesh and its own material outlive the object, so they go
+        // with it.
         if (currentScan != null)
+        {
+            Destroy(currentScan.GetComponent<MeshFilter>().sharedMesh);
+            Material old = currentScan.GetComponent<MeshRenderer>().sharedMaterial;
+            if (old != headMaterial) Destroy(old);
             Destroy(currentScan);
+        }
 
         // The built-in male and female heads are hidden before the load, even if the load then
         // fails.

@@ -30,6 +30,9 @@ namespace UnityEngine
         // Always worked out from the vertices, so RecalculateBounds has nothing left to do.
         public Bounds bounds => Bounds.Enclosing(verts);
 
+        // This stand-in's meshes hold one index list, so one submesh.
+        public int subMeshCount => 1;
+
         public void SetVertices(List<Vector3> inVertices) => verts = inVertices.ToArray();
         public void SetTriangles(List<int> inTriangles, int submesh) => tris = inTriangles.ToArray();
         public void RecalculateBounds() { }
@@ -57,6 +60,7 @@ namespace UnityEngine
     public struct CombineInstance
     {
         public Mesh mesh;
+        public int subMeshIndex;
         public Matrix4x4 transform;
     }
 

@@ -58,11 +58,12 @@ public class HeadTests
         Assert.Contains("active True", session.Shown("MaleHead"));
     }
 
+    // Numbers apart by a tab and several spaces, as many exporters write them.
     [Fact]
     public void AsciiScanIsReadAsWell()
     {
         var session = new Session();
-        string scan = Stl.Ascii(session.File("scan.stl"), Stl.Box(new Vector3(0, 20, 0), new Vector3(100, 50, 80)));
+        string scan = Stl.Ascii(session.File("scan.stl"), Stl.Box(new Vector3(0, 20, 0), new Vector3(100, 50, 80)), "\t  ");
         session.Play("Main", "click Scan", "click LoadScan", scan, "show UserScan", "show TextY");
         Assert.Contains("local (0, -20, 0)", session.Shown("UserScan"));
         Assert.Contains("\"50.0 mm\"", session.Shown("TextY"));

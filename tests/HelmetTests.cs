@@ -111,6 +111,19 @@ public class HelmetTests
         Assert.Contains("active False", session.Shown("Rezac"));
     }
 
+    // A helmet longer than the box: its faces cross the box's planes beyond the box's ends, and
+    // no closing triangle may be built from those crossings.
+    [Fact]
+    public void ExportedStripStaysInsideTheBox()
+    {
+        var session = new Session();
+        string helmet = Stl.Binary(session.File("h.stl"), Stl.Box(Vector3.zero, new Vector3(100, 600, 4)));
+        string strip = session.File("strip.stl");
+        session.Play("Main", "click UploadHelmet", helmet, "click RezacX", "click ExportStrip", strip);
+        Bounds b = STLImporter.Load(strip).bounds;
+        Near(new Vector3(5, 400, 4), b.size);
+    }
+
     [Fact]
     public void CutBoxMissingTheHelmetGivesNoPreview()
     {

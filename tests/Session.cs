@@ -107,13 +107,14 @@ static class Stl
         return path;
     }
 
-    public static string Ascii(string path, List<Vector3[]> tris)
+    // gap goes between "vertex" and each number.
+    public static string Ascii(string path, List<Vector3[]> tris, string gap = " ")
     {
         var s = new StringBuilder("solid test\n");
         foreach (Vector3[] t in tris)
         {
             s.Append("facet normal 0 0 0\nouter loop\n");
-            foreach (Vector3 v in t) s.Append(FormattableString.Invariant($"vertex {v.x} {v.y} {v.z}\n"));
+            foreach (Vector3 v in t) s.Append(FormattableString.Invariant($"vertex{gap}{v.x}{gap}{v.y}{gap}{v.z}\n"));
             s.Append("endloop\nendfacet\n");
         }
         System.IO.File.WriteAllText(path, s.Append("endsolid test\n").ToString());
