@@ -70,8 +70,8 @@ public class SlicerExporter : MonoBehaviour
         content.AppendLine("endsolid UnityExport");
         
         // The path is fixed, so each export overwrites the previous file on the desktop.
-        string folderPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Desktop), "ModelZaPrusu.stl");
-        File.WriteAllText(folderPath, content.ToString());
-        Debug.Log("STL Exportan na Desktop: " + folderPath);
+        string filePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Desktop), "ModelZaPrusu.stl");
+        File.WriteAllText(filePath, content.ToString());
+        Debug.Log("STL Exportan na Desktop: " + filePath);
     }
 }
