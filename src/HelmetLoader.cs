@@ -9,7 +9,7 @@ public class HelmetLoader : MonoBehaviour
     public HelmetTransformController transformController;
 
     GameObject helmetPivot;
-    GameObject helmetMesh;
+    GameObject helmetMeshObject;
 
     public void UploadHelmetSTL()
     {
@@ -45,13 +45,13 @@ public class HelmetLoader : MonoBehaviour
         helmetPivot.transform.localRotation = Quaternion.identity;
         helmetPivot.transform.localScale = Vector3.one;
 
-        helmetMesh = new GameObject("HelmetMesh");
-        helmetMesh.transform.SetParent(helmetPivot.transform);
-        helmetMesh.transform.localRotation = Quaternion.identity;
-        helmetMesh.transform.localScale = Vector3.one;
+        helmetMeshObject = new GameObject("HelmetMesh");
+        helmetMeshObject.transform.SetParent(helmetPivot.transform);
+        helmetMeshObject.transform.localRotation = Quaternion.identity;
+        helmetMeshObject.transform.localScale = Vector3.one;
 
-        var mf = helmetMesh.AddComponent<MeshFilter>();
-        var mr = helmetMesh.AddComponent<MeshRenderer>();
+        var mf = helmetMeshObject.AddComponent<MeshFilter>();
+        var mr = helmetMeshObject.AddComponent<MeshRenderer>();
 
         mf.mesh = mesh;
         mr.material = helmetMaterial != null
@@ -62,7 +62,7 @@ public class HelmetLoader : MonoBehaviour
             sectionPlaneController.targets.Add(mr);
 
         mesh.RecalculateBounds();
-        helmetMesh.transform.localPosition = -mesh.bounds.center;
+        helmetMeshObject.transform.localPosition = -mesh.bounds.center;
 
         // Clears the previous helmet's move, rotation and scale so they are not applied to the new
         // one.
@@ -83,8 +83,8 @@ public class HelmetLoader : MonoBehaviour
     }
     public MeshFilter GetHelmetMeshFilter()
     {
-        return helmetMesh != null
-            ? helmetMesh.GetComponent<MeshFilter>()
+        return helmetMeshObject != null
+            ? helmetMeshObject.GetComponent<MeshFilter>()
             : null;
     }
 }
