@@ -114,7 +114,7 @@ public class Slideri : MonoBehaviour
         UpdateScale();
     }
 
-    // ✅ If the user types a size → update sliders
+    // If the user types a size → update sliders
     public void InputXChanged(string value)
     {
         // Text that does not parse is ignored. Typing 200 with a default of 180 sets the slider to
