@@ -157,7 +157,7 @@ public class RezacKontroller : MonoBehaviour
         {
             // Each axis adds kut on top of its base rotation from ToggleOsi, so 0 reproduces the
             // base pose.
-            rezacObject.transform.localEulerAngles = new Vector3(0f, 0f, -90f + kut);
+            rezacObject.transform.localEulerAngles = new Vector3(0f, 0f, xRotacijaBase.z + kut);
         }
         else if (aktivnaOs == "Y") 
         {
@@ -165,7 +165,7 @@ public class RezacKontroller : MonoBehaviour
         }
         else if (aktivnaOs == "Z") 
         {
-            rezacObject.transform.localEulerAngles = new Vector3(90f, kut, 0f);
+            rezacObject.transform.localEulerAngles = new Vector3(zRotacijaBase.x, kut, 0f);
         }
     }
 
